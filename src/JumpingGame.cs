@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -111,6 +110,7 @@ namespace NeonJumper
         {
             graphics.PreferredBackBufferWidth = 800;
             graphics.PreferredBackBufferHeight = 600;
+            graphics.ApplyChanges();
             base.Initialize();
         }
 
@@ -1313,7 +1313,7 @@ namespace NeonJumper
         protected override void Draw(GameTime gameTime)
         {
             GraphicsDevice.Clear(Color.Black);
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             switch (GameState)
             {
                 case GameStates.Menu:
@@ -1532,7 +1532,7 @@ namespace NeonJumper
             CurrentScore = 0;
             UpperBound = 0;
             CountdownTimer = 1.0f;
-            ComboSprite.Color = new Microsoft.Xna.Framework.Graphics.Color(Color.White, (byte)0);
+            ComboSprite.Color = new Microsoft.Xna.Framework.Color(Color.White, (byte)0);
             thePlayer.Position = new Vector2(400, -500);
             thePlayer.Velocity = Vector2.Zero;
             Platforms = new List<Platform>();
@@ -1607,7 +1607,7 @@ namespace NeonJumper
         }
         private void FlashCombo()
         {
-            ComboSprite.Color = new Microsoft.Xna.Framework.Graphics.Color(Color.White, 1.0f);
+            ComboSprite.Color = new Microsoft.Xna.Framework.Color(Color.White, 1.0f);
             ComboSpriteScale = 1.0f;
         }
         private void BurstParicles(int count, float speed, Color color, Vector2 position)
@@ -1748,7 +1748,6 @@ namespace NeonJumper
         private void PlaySong(Song song)
         {
             MediaPlayer.Volume = volumeMusic / 10.0f;
-            MediaPlayer.IsVisualizationEnabled = true;
             MediaPlayer.IsRepeating = true;
             MediaPlayer.Play(song);
         }
