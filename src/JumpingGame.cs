@@ -978,7 +978,7 @@ namespace NeonJumper
                 {
                     CurrentScore = -(int)thePlayer.Position.Y - 499;
                 }
-                if (-thePlayer.Position.Y < CurrentScore - 800)
+                if (-thePlayer.Position.Y - 499 < CurrentScore - 800)
                 {
                     PlaySoundEffect(Zing, -0.5f);
                     PlaySoundEffect(BigClick, -0.5f);
