@@ -28,6 +28,8 @@ namespace NeonJumper.Tests
             else File.WriteAllText("config.cfg", config);
             Game = new JumpingGame();
             Game.Exiting += (s, e) => Exited = true;
+            // One Update a frame: a fixed time step would catch up on a slow machine.
+            Game.IsFixedTimeStep = false;
             Frames(1);
             keys.Clear();
         }

@@ -49,9 +49,10 @@ namespace NeonJumper.Tests
                 Assert.Contains("Set!", messages);
                 Assert.Contains("Go!", messages);
 
-                game.Hold(Keys.Right, 60);
-                Assert.True(player.Position.X > 400);
+                game.Frames(40);
                 Assert.True(game.Get<int>("CurrentScore") > 0);
+                game.Hold(Keys.Right, 30);
+                Assert.True(player.Position.X > 400);
                 Assert.Equal("Play", game.State);
             }
         }
