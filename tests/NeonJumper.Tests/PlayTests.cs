@@ -70,6 +70,7 @@ namespace NeonJumper.Tests
                 PlayerAt(game, 400, 0, 1);
                 game.Frames(1);
                 Assert.Equal(-12f, player.Velocity.Y);
+                Assert.Equal("Spectacular!", game.Get<string>("MessageText"));
 
                 Lay(game, new PlatformSpring(400, 20));
                 PlayerAt(game, 400, 0, 1);
