@@ -8,8 +8,8 @@ namespace NeonJumper.Tests
 {
     public class PlayTests
     {
-        /// <summary>Menu, Enter: a round starts; with Countdown false its countdown is skipped.</summary>
-        static GameDriver StartRound(bool countdown = false)
+        /// <summary>Menu, Enter: a round starts; unless countdown is asked for, it is skipped.</summary>
+        internal static GameDriver StartRound(bool countdown = false)
         {
             var game = new GameDriver();
             game.Press(Keys.Enter);
@@ -18,7 +18,7 @@ namespace NeonJumper.Tests
         }
 
         /// <summary>Only the given platforms, and none generated until the player climbs far.</summary>
-        static void Lay(GameDriver game, params Platform[] platforms)
+        internal static void Lay(GameDriver game, params Platform[] platforms)
         {
             game.Set("Platforms", new List<Platform>(platforms));
             game.Set("UpperBound", -100000f);

@@ -62,11 +62,8 @@ namespace NeonJumper.Tests
         static GameDriver FallThenViewScores(int score, int proxyPort)
         {
             HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + proxyPort);
-            var game = new GameDriver();
-            game.Press(Keys.Enter);
-            game.Set("CountdownTimer", 0f);
-            game.Set("Platforms", new List<Platform>());
-            game.Set("UpperBound", -100000f);
+            GameDriver game = PlayTests.StartRound();
+            PlayTests.Lay(game);
             game.Set("CurrentScore", score);
             game.Get<Player>("thePlayer").Position = new Vector2(400, 1000);
             game.Frames(1);
