@@ -364,6 +364,8 @@ namespace NeonJumper
                 PlaySoundEffect(BigClick);
                 GameState = GameStates.Menu;
                 StreamWriter sw = new StreamWriter("config.cfg");
+                if (!OperatingSystem.IsWindows())
+                    File.SetUnixFileMode("config.cfg", UnixFileMode.UserRead | UnixFileMode.UserWrite);
                 sw.WriteLine(volumeMusic);
                 sw.WriteLine(volumeSoundFX);
                 sw.WriteLine(proxyName);

@@ -36,6 +36,7 @@ namespace NeonJumper.Tests
 
                 Assert.Equal("Menu", game.State);
                 Assert.Equal("3\n6\nAb \nxy\n", File.ReadAllText("config.cfg"));
+                Assert.Equal(UnixFileMode.UserRead | UnixFileMode.UserWrite, File.GetUnixFileMode("config.cfg"));
             }
         }
 
