@@ -1635,20 +1635,22 @@ namespace NeonJumper
             webProxy.Credentials = new NetworkCredential(proxyName, proxyPassword);
             client.Proxy = webProxy;
             client.Headers.Add("user-agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)");
-            System.IO.Stream stream;
+            System.IO.Stream stream = null;
+            StreamReader reader;
+            String content;
             try
             {
                 stream = client.OpenRead("http://scores.example/submitscore.php?name=" + HighScoreName + "&score=" + CurrentScore);
-
+                reader = new StreamReader(stream);
+                content = reader.ReadToEnd();
             }
             catch (Exception e)
             {
+                if (stream != null)
+                    stream.Close();
                 FlashMessage("                                       Unable to connect to server!\nIf you are behind a proxy, make sure to set your credentials in the options menu.", Color.Red, 10, FontDebug);
                 return false;
             }
-
-            StreamReader reader = new StreamReader(stream);
-            String content = reader.ReadToEnd();
 
             stream.Close();
             reader.Close();
@@ -1662,21 +1664,23 @@ namespace NeonJumper
             webProxy.Credentials = new NetworkCredential(proxyName, proxyPassword);
             client.Proxy = webProxy;
             client.Headers.Add("user-agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)");
-            System.IO.Stream stream;
+            System.IO.Stream stream = null;
+            StreamReader reader;
+            String content;
 
             try
             {
                 stream = client.OpenRead("http://scores.example/getscores.php");
-
+                reader = new StreamReader(stream);
+                content = reader.ReadToEnd();
             }
-            catch (WebException)
+            catch (Exception)
             {
+                if (stream != null)
+                    stream.Close();
                 FlashMessage("                                       Unable to connect to server!\nIf you are behind a proxy, make sure to set your credentials in the options menu.", Color.Red, 10, FontDebug);
                 return;
             }
-
-            StreamReader reader = new StreamReader(stream);
-            String content = reader.ReadToEnd();
 
             stream.Close();
             reader.Close();
@@ -1698,20 +1702,22 @@ namespace NeonJumper
             webProxy.Credentials = new NetworkCredential(proxyName, proxyPassword);
             client.Proxy = webProxy;
             client.Headers.Add("user-agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)");
-            System.IO.Stream stream;
+            System.IO.Stream stream = null;
+            StreamReader reader;
+            String content;
             try
             {
                 stream = client.OpenRead("http://scores.example/getclosescores.php?score=" + CurrentScore);
-
+                reader = new StreamReader(stream);
+                content = reader.ReadToEnd();
             }
-            catch (WebException e)
+            catch (Exception e)
             {
+                if (stream != null)
+                    stream.Close();
                 FlashMessage("                                       Unable to connect to server!\nIf you are behind a proxy, make sure to set your credentials in the options menu.", Color.Red, 10, FontDebug);
                 return;
             }
-
-            StreamReader reader = new StreamReader(stream);
-            String content = reader.ReadToEnd();
 
             stream.Close();
             reader.Close();
