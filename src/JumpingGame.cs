@@ -1437,8 +1437,8 @@ namespace NeonJumper
             }
 
             spriteBatch.DrawString(FontScore, CurrentScore.ToString(), new Vector2(400 - FontScore.MeasureString(CurrentScore.ToString()).X / 2, 10), Color.LightBlue);
-            spriteBatch.DrawString(FontScore, CurrentScore.ToString(), new Vector2(425 - FontScore.MeasureString(CurrentScore.ToString()).X / 2, 30), new Color(Color.LightBlue, (float)ScoreFontFlashAlpha), 0.0f, new Vector2(FontScore.MeasureString(CurrentScore.ToString()).X / 2, FontScore.MeasureString(CurrentScore.ToString()).Y / 2), ScoreFontFlashScale, SpriteEffects.None, 0);
-            spriteBatch.DrawString(FontScore, CurrentScore.ToString(), new Vector2(425 - FontScore.MeasureString(CurrentScore.ToString()).X / 2, 30), new Color(Color.LightBlue, (float)ScoreFontFlashAlpha * 0.8f), 0.0f, new Vector2(FontScore.MeasureString(CurrentScore.ToString()).X / 2, FontScore.MeasureString(CurrentScore.ToString()).Y / 2), ScoreFontFlashScale * 0.5f, SpriteEffects.None, 0);
+            spriteBatch.DrawString(FontScore, CurrentScore.ToString(), new Vector2(425 - FontScore.MeasureString(CurrentScore.ToString()).X / 2, 30), new Color(Color.LightBlue, ScoreFontFlashAlpha), 0.0f, new Vector2(FontScore.MeasureString(CurrentScore.ToString()).X / 2, FontScore.MeasureString(CurrentScore.ToString()).Y / 2), ScoreFontFlashScale, SpriteEffects.None, 0);
+            spriteBatch.DrawString(FontScore, CurrentScore.ToString(), new Vector2(425 - FontScore.MeasureString(CurrentScore.ToString()).X / 2, 30), new Color(Color.LightBlue, ScoreFontFlashAlpha * 0.8f), 0.0f, new Vector2(FontScore.MeasureString(CurrentScore.ToString()).X / 2, FontScore.MeasureString(CurrentScore.ToString()).Y / 2), ScoreFontFlashScale * 0.5f, SpriteEffects.None, 0);
 
             DrawSprite(ComboSprite, ComboSpriteScale);
             spriteBatch.DrawString(FontCountdown, ComboCount.ToString(), ComboSprite.Position + new Vector2(-10, 0), new Color(Color.Yellow, ComboSprite.Color.A));
@@ -1534,7 +1534,7 @@ namespace NeonJumper
             CurrentScore = 0;
             UpperBound = 0;
             CountdownTimer = 1.0f;
-            ComboSprite.Color = new Microsoft.Xna.Framework.Color(Color.White, (byte)0);
+            ComboSprite.Color = new Color(Color.White, (byte)0);
             thePlayer.Position = new Vector2(400, -500);
             thePlayer.Velocity = Vector2.Zero;
             Platforms = new List<Platform>();
@@ -1609,7 +1609,7 @@ namespace NeonJumper
         }
         private void FlashCombo()
         {
-            ComboSprite.Color = new Microsoft.Xna.Framework.Color(Color.White, 1.0f);
+            ComboSprite.Color = new Color(Color.White, 1.0f);
             ComboSpriteScale = 1.0f;
         }
         private void BurstParicles(int count, float speed, Color color, Vector2 position)

@@ -24,7 +24,7 @@ namespace NeonJumper
 
                 // The tint's alpha is derived from Alpha each frame; untouched platforms keep
                 // their opaque white.
-                Color = new Color(Color.White, (float)Alpha);
+                Color = new Color(Color.White, Alpha);
             }
         }
 
