@@ -952,13 +952,13 @@ namespace NeonJumper
                 }
                 ScoreFontFlashScale += 0.08f;
 
-                float FadePointFive = ComboSprite.Color.A / 255.0f;
-                FadePointFive -= 0.02f;
-                if (FadePointFive <= 0)
+                float ComboSpriteAlpha = ComboSprite.Color.A / 255.0f;
+                ComboSpriteAlpha -= 0.02f;
+                if (ComboSpriteAlpha <= 0)
                 {
-                    FadePointFive = 0.01f;
+                    ComboSpriteAlpha = 0.01f;
                 }
-                ComboSprite.Color = new Color(Color.White, FadePointFive);
+                ComboSprite.Color = new Color(Color.White, ComboSpriteAlpha);
 
                 ComboSpriteScale += 0.02f;
                 if (ComboSpriteScale > 2)
