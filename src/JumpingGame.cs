@@ -893,21 +893,21 @@ namespace NeonJumper
 
                         if (platform is PlatformNormal)
                         {
-                            BurstParicles(300, 5, Color.Cyan, thePlayer.Position);
+                            BurstParticles(300, 5, Color.Cyan, thePlayer.Position);
                         }
                         else if (platform is PlatformDisappear)
                         {
-                            BurstParicles(300, 5, Color.Pink, thePlayer.Position);
+                            BurstParticles(300, 5, Color.Pink, thePlayer.Position);
                         }
                         else if (platform is PlatformMoving)
                         {
-                            BurstParicles(300, 5, Color.Orange, thePlayer.Position);
+                            BurstParticles(300, 5, Color.Orange, thePlayer.Position);
                         }
                         else if (platform is PlatformSpring)
                         {
-                            BurstParicles(300, 5, Color.Lime, thePlayer.Position);
+                            BurstParticles(300, 5, Color.Lime, thePlayer.Position);
                         }
-                        BurstParicles(100, 30, Color.Cyan, thePlayer.Position);
+                        BurstParticles(100, 30, Color.Cyan, thePlayer.Position);
 
                         FlashCurrentScore();
                     }
@@ -1007,21 +1007,21 @@ namespace NeonJumper
 
                         if (platform is PlatformNormal)
                         {
-                            BurstParicles(300, 5, Color.Cyan, thePlayer.Position);
+                            BurstParticles(300, 5, Color.Cyan, thePlayer.Position);
                         }
                         else if (platform is PlatformDisappear)
                         {
-                            BurstParicles(300, 5, Color.Pink, thePlayer.Position);
+                            BurstParticles(300, 5, Color.Pink, thePlayer.Position);
                         }
                         else if (platform is PlatformMoving)
                         {
-                            BurstParicles(300, 5, Color.Orange, thePlayer.Position);
+                            BurstParticles(300, 5, Color.Orange, thePlayer.Position);
                         }
                         else if (platform is PlatformSpring)
                         {
-                            BurstParicles(300, 5, Color.Lime, thePlayer.Position);
+                            BurstParticles(300, 5, Color.Lime, thePlayer.Position);
                         }
-                        BurstParicles(200, 30, Color.Cyan, thePlayer.Position);
+                        BurstParticles(200, 30, Color.Cyan, thePlayer.Position);
 
                         FlashCurrentScore();
 
@@ -1423,17 +1423,17 @@ namespace NeonJumper
             }
             DrawVisualization();
 
-            DrawWorldSrite(thePlayer);
+            DrawWorldSprite(thePlayer);
 
 
             foreach (Platform platform in Platforms)
             {
-                DrawWorldSrite(platform);
+                DrawWorldSprite(platform);
             }
 
             foreach (Sprite p in Particles)
             {
-                DrawWorldSrite(p);
+                DrawWorldSprite(p);
             }
 
             spriteBatch.DrawString(FontScore, CurrentScore.ToString(), new Vector2(400 - FontScore.MeasureString(CurrentScore.ToString()).X / 2, 10), Color.LightBlue);
@@ -1589,7 +1589,7 @@ namespace NeonJumper
         {
             spriteBatch.Draw(sprite.Texture, sprite.Position, null, sprite.Color, sprite.Rotation, new Vector2(sprite.Texture.Width / 2, sprite.Texture.Height / 2), scale, SpriteEffects.None, 0);
         }
-        private void DrawWorldSrite(Sprite sprite)
+        private void DrawWorldSprite(Sprite sprite)
         {
             Vector2 pos = new Vector2(sprite.Position.X, sprite.Position.Y - CameraHeight);
             spriteBatch.Draw(sprite.Texture, pos, null, sprite.Color, sprite.Rotation, new Vector2(sprite.Texture.Width / 2, sprite.Texture.Height / 2), 1, SpriteEffects.None, 0);
@@ -1612,7 +1612,7 @@ namespace NeonJumper
             ComboSprite.Color = new Color(Color.White, 1.0f);
             ComboSpriteScale = 1.0f;
         }
-        private void BurstParicles(int count, float speed, Color color, Vector2 position)
+        private void BurstParticles(int count, float speed, Color color, Vector2 position)
         {
 
             for (int i = 0; i < count; i++)
